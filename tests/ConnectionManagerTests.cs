@@ -5,7 +5,6 @@ using System.IO;
 using System.Reflection;
 using System.Reflection.Emit;
 using System.Web;
-using WELVANIX.Data;
 using Xunit;
 
 namespace WELVANIX.Data.Tests
