@@ -36,7 +36,7 @@ namespace WELVANIX.Data
         public static string AppendAppNameToConnectString( string connectString )
         {
             //if application name already exists, move on
-            if( connectString.IndexOf( "Application Name=", 0 ) != -1 )
+            if( connectString.IndexOf( "Application Name=", 0, StringComparison.OrdinalIgnoreCase ) != -1 )
                 return connectString;
 
             // For a Winform app (or anything else) with an Entry-Point
@@ -45,7 +45,7 @@ namespace WELVANIX.Data
                 Assembly entryAssembly = Assembly.GetEntryAssembly();
                 if( entryAssembly != null )
                 {
-                    _appName = entryAssembly.GetName().Name;
+                    string appName = entryAssembly.GetName().Name;
 
                     // Build a Version number with the File version from Version tab in Properties
                     FileVersionInfo verInfo = FileVersionInfo.GetVersionInfo(entryAssembly.Location);
@@ -53,7 +53,8 @@ namespace WELVANIX.Data
                     // Adds the product version after one space, so an app named Orders with
                     // version 2.1 is reported as "Orders 2.1".
                     if( appVersion != null )
-                        _appName = _appName + " " + ((string)appVersion);
+                        appName = appName + " " + ((string)appVersion);
+                    _appName = appName;
 
                     // The entry assembly is cached, so its name and version are worked out only
                     // once; the web path below caches nothing and runs again on every call.
@@ -82,13 +83,14 @@ namespace WELVANIX.Data
 
                 // Web applications get no cached assembly, so a later call from another request
                 // may set a different name.
-                _appName = assembly.GetName().Name;
+                string appName = assembly.GetName().Name;
 
                 // Build a Version number with the File version from Version tab in Properties
                 FileVersionInfo verInfo = FileVersionInfo.GetVersionInfo(assembly.Location);
                 object appVersion = verInfo.ProductVersion;
                 if( appVersion != null )
-                    _appName = _appName + " " + ((string) appVersion);
+                    appName = appName + " " + ((string) appVersion);
+                _appName = appName;
 
             }
 
