@@ -49,11 +49,11 @@ namespace WELVANIX.Data
 
                     // Build a Version number with the File version from Version tab in Properties
                     FileVersionInfo verInfo = FileVersionInfo.GetVersionInfo(entryAssembly.Location);
-                    object appVersion = verInfo.ProductVersion;
+                    string appVersion = verInfo.ProductVersion;
                     // Adds the product version after one space, so an app named Orders with
                     // version 2.1 is reported as "Orders 2.1".
                     if( appVersion != null )
-                        appName = appName + " " + ((string)appVersion);
+                        appName = appName + " " + appVersion;
                     _appName = appName;
 
                     // The entry assembly is cached, so its name and version are worked out only
@@ -87,9 +87,9 @@ namespace WELVANIX.Data
 
                 // Build a Version number with the File version from Version tab in Properties
                 FileVersionInfo verInfo = FileVersionInfo.GetVersionInfo(assembly.Location);
-                object appVersion = verInfo.ProductVersion;
+                string appVersion = verInfo.ProductVersion;
                 if( appVersion != null )
-                    appName = appName + " " + ((string) appVersion);
+                    appName = appName + " " + appVersion;
                 _appName = appName;
 
             }
