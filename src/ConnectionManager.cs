@@ -15,8 +15,8 @@ namespace WELVANIX.Data
         {
             // Callers get the live shared list, and the setter replaces it for every caller of
             // RegisterRequiredConnectionNames.
-            get { return ConnectionManager._requiredConnectionNames; }
-            set { ConnectionManager._requiredConnectionNames = value; }
+            get { return _requiredConnectionNames; }
+            set { _requiredConnectionNames = value; }
         }
 
 
